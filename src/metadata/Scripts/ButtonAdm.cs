@@ -1,0 +1,29 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ButtonAdm : MonoBehaviour
+{
+    private NPC enemy;
+    public DialogueParser parsersa;
+    public GameObject otra;
+    public Animator prueba;
+    public Button[] nomas;
+    public string cosa;
+
+
+    public void accion(Button boton){
+        playerController a = GameObject.Find("Hamlet").GetComponent<playerController>();
+        parsersa = GameObject.Find("DiagParOb").GetComponent<DialogueParser>();
+        parsersa.ter = true;
+        for(int x = 0; x < 3; x++){
+            nomas[x].gameObject.SetActive (false);
+        }
+        cosa = boton.GetComponentInChildren<Text>().text.ToString();
+        string diag = "Dialogue" + cosa + ".txt";
+        string scenae = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+        parsersa.loadDiag(diag,scenae);
+    }
+    void Update(){
+        
+    }
+}
