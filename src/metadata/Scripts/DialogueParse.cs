@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using System;
 using System.IO;
 using UnityEngine.SceneManagement;
-using UnityEngine.Networking;
 
 public class DialogueParser : MonoBehaviour
 {   
