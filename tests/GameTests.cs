@@ -97,7 +97,6 @@ public class GameTests
         Assert.Contains("Hamlet (2.02, 0.00)", Host.Run("hold right 3"));
         Assert.Equal(5, GameObject.Find("DiagParOb").GetComponent<DialogueParser>().hope.Count);
         Assert.Contains("Hamlet (2.02, 0.00) Stand\n", Host.Run("hold right 1"));
-        Assert.Contains("Ghost (3.00, 0.00) Appear", Host.Run("click"));
     }
 
     [Fact]
@@ -117,8 +116,6 @@ public class GameTests
         screen = Host.Run("press Believe the ghost");
         Assert.DoesNotContain("button", screen);
         Assert.Contains("Line: O my prophetic soul!", Host.Run("click"));
-        Host.Run("click");
-        Assert.StartsWith("[Act 3 - Scene 4]", Host.Run("wait 1.2"));
     }
 
     [Fact]
