@@ -95,7 +95,7 @@ public class GameTests
         Host.Run("wait 2.2");
         Assert.Contains("Ghost (3.00, 0.00)\n", Host.Run("click"));
         Assert.Contains("Hamlet (2.02, 0.00)", Host.Run("hold right 3"));
-        Assert.Equal(5, GameObject.Find("DiagParOb").GetComponent<DialogueParser>().hope.Count);
+        Assert.Equal(5, GameObject.Find("DiagParOb").GetComponent<DialogueParser>().lines.Count);
         Assert.Contains("Hamlet (2.02, 0.00) Stand\n", Host.Run("hold right 1"));
     }
 
@@ -132,12 +132,12 @@ public class GameTests
         Host.Start("Act 3 - Scene 4");
         var parser = GameObject.Find("DiagParOb").GetComponent<DialogueParser>();
         parser.loadDiag("DialogueGertrude.txt", "Act 3 - Scene 4");
-        Assert.Equal(6, parser.asdf);
-        Assert.Equal(new[] { "Hamlet", "wea", "Sword" }, parser.hope.Last());
+        Assert.Equal(6, parser.lineLimit);
+        Assert.Equal(new[] { "Hamlet", "wea", "Sword" }, parser.lines.Last());
         Assert.Equal(new[] { "asd", " Kill Polonius", "Leave", "Kill both" }, parser.final.Single());
         parser.loadDiag("DialogueNobody.txt", "Act 3 - Scene 4");
-        Assert.Equal(1, parser.asdf);
-        Assert.Equal(5, parser.hope.Count);
+        Assert.Equal(1, parser.lineLimit);
+        Assert.Equal(5, parser.lines.Count);
     }
 
     // Each choice file's stage directions, and the scene that End loads for the choice.

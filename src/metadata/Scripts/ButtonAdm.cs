@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class ButtonAdm : MonoBehaviour
 {
     private NPC enemy;
-    public DialogueParser parsersa;
+    public DialogueParser parser;
     public GameObject otra;
     public Animator prueba;
     public Button[] nomas;
@@ -13,15 +13,15 @@ public class ButtonAdm : MonoBehaviour
 
     public void accion(Button boton){
         playerController a = GameObject.Find("Hamlet").GetComponent<playerController>();
-        parsersa = GameObject.Find("DiagParOb").GetComponent<DialogueParser>();
-        parsersa.ter = true;
+        parser = GameObject.Find("DiagParOb").GetComponent<DialogueParser>();
+        parser.ter = true;
         for(int x = 0; x < 3; x++){
             nomas[x].gameObject.SetActive (false);
         }
         cosa = boton.GetComponentInChildren<Text>().text.ToString();
         string diag = "Dialogue" + cosa + ".txt";
         string scenae = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-        parsersa.loadDiag(diag,scenae);
+        parser.loadDiag(diag,scenae);
     }
     void Update(){
         

@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 public class DialogueParser : MonoBehaviour
 {   
     private playerController juga;
-    private ButtonAdm yas;
+    private ButtonAdm buttonAdm;
 
     public Rigidbody2D laer;
    
@@ -20,10 +20,10 @@ public class DialogueParser : MonoBehaviour
     public Animator ger;
 
     public bool staphit;
-    public int asdf;
+    public int lineLimit;
     private bool opcion;
     public int lineNumber;
-    public List<string[]> hope = new List<string[]>();
+    public List<string[]> lines = new List<string[]>();
     public Text diag;
     public Text nam;
     public Animator res;
@@ -40,7 +40,7 @@ public class DialogueParser : MonoBehaviour
     
     public List<string[]> final = new List<string[]>();
 
-    private int a;
+    private int optionLine;
 
     public bool ter;
 
@@ -55,14 +55,14 @@ public class DialogueParser : MonoBehaviour
         ter = false;
         opcion = false;
         staphit = true;
-        yas = GameObject.Find("EventSystem").GetComponent<ButtonAdm>();
+        buttonAdm = GameObject.Find("EventSystem").GetComponent<ButtonAdm>();
         juga = GameObject.Find("Hamlet").GetComponent<playerController>();
         gho = GameObject.Find("Ghost").GetComponent<Animator>();
         posi = pos.transform.position;
         posi2 = pos2.transform.position;
         GameObject clau = GameObject.Find("Claudius");
         posi3 = new Vector2(clau.transform.position.x - 0.7f,clau.transform.position.y);
-        string dialo = juga.colll;
+        string dialo = juga.collName;
         string scenae = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
         string diag = "Dialogue"+dialo+".txt";
         juga.chara.velocity = new Vector3(0f,0f,0f);
@@ -71,9 +71,9 @@ public class DialogueParser : MonoBehaviour
 
 
     public void Clickear(){
-        if(juga.mover == false && lineNumber < asdf && staphit == true){
+        if(juga.mover == false && lineNumber < lineLimit && staphit == true){
             if(Input.GetMouseButtonDown(0)){ 
-                string [] a = hope[lineNumber];
+                string [] a = lines[lineNumber];
                 if(a[1]=="wea"){
                     if(a[2] == "Appear"){
                         gho.SetTrigger(a[2]);
@@ -119,7 +119,7 @@ public class DialogueParser : MonoBehaviour
                 }
                 
                 lineNumber++;
-            }else  if( opcion == true && lineNumber == a){
+            }else  if( opcion == true && lineNumber == optionLine){
                 Color col = juga.panel.material.color;
                 col.a= 1;
                 juga.panel.material.color = col;
@@ -135,11 +135,11 @@ public class DialogueParser : MonoBehaviour
 
             }
 
-        }if(opcion == false && lineNumber == asdf-1){
+        }if(opcion == false && lineNumber == lineLimit-1){
             diag.enabled = false;
             nam.enabled = false;
             lineNumber = 0;
-            hope.Clear();
+            lines.Clear();
             final.Clear(); 
             if(ter == true){
                 StartCoroutine(End());
@@ -149,8 +149,8 @@ public class DialogueParser : MonoBehaviour
     public void loadDiag(string fileName,string scena){
         string filePath = Application.dataPath + "/StreamingAssets/Dialogue/" + scena + "/" + fileName;
         lineNumber = 0;
-        a=0;
-        asdf = 1;
+        optionLine=0;
+        lineLimit = 1;
         if(File.Exists(filePath)){
             string line;
             using(StreamReader theReader = new StreamReader(filePath)){
@@ -162,13 +162,13 @@ public class DialogueParser : MonoBehaviour
                         opcion = true;
                         
                     }else if(line!=null){
-                        asdf++;
+                        lineLimit++;
                         
                         string [] entries = line.Split(',');
-                        hope.Add(entries);
+                        lines.Add(entries);
                         
                     }if(opcion != true){
-                        a++;
+                        optionLine++;
                     }
                 }
                 while(line!=null);
@@ -199,18 +199,18 @@ public class DialogueParser : MonoBehaviour
             juga.sonido.volume = vol;
             yield return new WaitForSeconds(0.1f);
         }
-        if(yas.cosa =="Believe the ghost"){
+        if(buttonAdm.cosa =="Believe the ghost"){
             SceneManager.LoadScene("Act 3 - Scene 4");
-        }else if(yas.cosa == " Kill Polonius"){
+        }else if(buttonAdm.cosa == " Kill Polonius"){
             SceneManager.LoadScene("Act 5 - Scene 2");
-        }else if(yas.cosa == "Fight normally"){
+        }else if(buttonAdm.cosa == "Fight normally"){
             yield return new WaitForSeconds(1.5f);
             SceneManager.LoadScene("Main");
-        }else if(yas.cosa == "Drink the cup"){
+        }else if(buttonAdm.cosa == "Drink the cup"){
             yield return new WaitForSeconds(1.5f);
             SceneManager.LoadScene("Main");
         }else{
-            SceneManager.LoadScene(yas.cosa);
+            SceneManager.LoadScene(buttonAdm.cosa);
         }
     }
     IEnumerator pelea(){

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 
 public class Opcional : MonoBehaviour
 {
-    private string ooutl;
+    private string narration;
     public Image panel;
     public Text scena;
 
@@ -21,17 +21,17 @@ public class Opcional : MonoBehaviour
         sonido.volume = 0;
         string outl = SceneManager.GetActiveScene().name;
         if(outl == "Leave"){
-            ooutl = "And so... Hamlet embarked on his hearse towards England";
+            narration = "And so... Hamlet embarked on his hearse towards England";
         }else if(outl == "Main"){
-            ooutl = "Hamlet, the tragedy of the prince of Denmark - Shakespeare \n Adapted by Jordan Pell";
+            narration = "Hamlet, the tragedy of the prince of Denmark - Shakespeare \n Adapted by Jordan Pell";
         }else if(outl == "Ignore the ghost"){
-            ooutl = "Some years after, Claudius died of age and the throne was passed on to Hamlet but he felt empty somehow.";
+            narration = "Some years after, Claudius died of age and the throne was passed on to Hamlet but he felt empty somehow.";
         }else if(outl == "Tell everybody about the ghost"){
-            ooutl = "When Hamlet looked for the ghost once again with company, it was never found, and due to Hamlet's insistance, he was declared crazy.";
+            narration = "When Hamlet looked for the ghost once again with company, it was never found, and due to Hamlet's insistance, he was declared crazy.";
         }else if(outl =="Kill both"){
-            ooutl = "After escaping the castle, Hamlet wandered, but every night he though about his past life.";
+            narration = "After escaping the castle, Hamlet wandered, but every night he though about his past life.";
         }else if(outl == "Fight even better"){
-            ooutl = "Once Claudius deeds went public, Hamlet became the king but he had lost many loved ones.";
+            narration = "Once Claudius deeds went public, Hamlet became the king but he had lost many loved ones.";
         }
 
 
@@ -51,7 +51,7 @@ public class Opcional : MonoBehaviour
         col.a= 1;
         panel.material.color = col;
         string sce = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-        scena.text = ooutl;
+        scena.text = narration;
         yield return new WaitForSeconds(6f);
         var vol = sonido.volume;
         sonido.Play();
@@ -59,9 +59,9 @@ public class Opcional : MonoBehaviour
             if(vol <=0.5){
                 vol += 0.05f;
             }
-            Color asd = panel.material.color;
-            asd.a= f;
-            panel.material.color = asd;
+            Color color = panel.material.color;
+            color.a= f;
+            panel.material.color = color;
             sonido.volume = vol;
             yield return new WaitForSeconds(0.1f);
         }

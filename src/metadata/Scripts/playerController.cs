@@ -20,7 +20,7 @@ public class playerController : MonoBehaviour
     private DialogueParser parser;
 
     private ButtonAdm nomas;
-    public string colll;
+    public string collName;
     public Collider2D coll;
     public Collider2D col;
 
@@ -56,7 +56,7 @@ public class playerController : MonoBehaviour
         if(other.tag == "NPC"){
             other.enabled = false;
             coll = other;
-            colll = other.name;
+            collName = other.name;
             mover = false;
             string scena = other.gameObject.name;
             nomas.otra = other.gameObject;
@@ -106,9 +106,9 @@ public class playerController : MonoBehaviour
             if(vol<=0.5){
                 vol += 0.05f;
             }
-            Color asd = panel.material.color;
-            asd.a= f;
-            panel.material.color = asd;
+            Color color = panel.material.color;
+            color.a= f;
+            panel.material.color = color;
             sonido.volume = vol;
             yield return new WaitForSeconds(0.1f);
         }
