@@ -12,13 +12,12 @@ public class ButtonAdm : MonoBehaviour
 
 
     public void accion(Button boton){
-        playerController a = GameObject.Find("Hamlet").GetComponent<playerController>();
         parser = GameObject.Find("DiagParOb").GetComponent<DialogueParser>();
         parser.ter = true;
         for(int x = 0; x < 3; x++){
             nomas[x].gameObject.SetActive (false);
         }
-        cosa = boton.GetComponentInChildren<Text>().text.ToString();
+        cosa = boton.GetComponentInChildren<Text>().text;
         string diag = "Dialogue" + cosa + ".txt";
         string scenae = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
         parser.loadDiag(diag,scenae);

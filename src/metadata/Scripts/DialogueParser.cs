@@ -215,9 +215,7 @@ public class DialogueParser : MonoBehaviour
     }
     IEnumerator pelea(){
         Vector2 lugar = laer.transform.position;
-        Vector2 lugsr = juga.transform.position;
         while(lugar != posi2){
-            lugsr = juga.transform.position;
             lugar = laer.transform.position;
             laer.transform.position =  Vector2.MoveTowards(new Vector2(laer.transform.position.x,laer.transform.position.y),posi2,2*Time.deltaTime);
             juga.transform.position =  Vector2.MoveTowards(new Vector2(juga.transform.position.x,juga.transform.position.y),posi,2*Time.deltaTime);

@@ -50,7 +50,6 @@ public class Opcional : MonoBehaviour
         Color col = panel.material.color;
         col.a= 1;
         panel.material.color = col;
-        string sce = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
         scena.text = narration;
         yield return new WaitForSeconds(6f);
         var vol = sonido.volume;

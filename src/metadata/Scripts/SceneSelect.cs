@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 public class SceneSelect : MonoBehaviour
 {
     public void click(Button boton){
-        string a = boton.name.ToString();
+        string a = boton.name;
         SceneManager.LoadScene(a);
     }
 

@@ -58,7 +58,6 @@ public class playerController : MonoBehaviour
             coll = other;
             collName = other.name;
             mover = false;
-            string scena = other.gameObject.name;
             nomas.otra = other.gameObject;
             nomas.prueba = other.gameObject.GetComponent<Animator>();
             parser.DiagPar();
@@ -98,7 +97,7 @@ public class playerController : MonoBehaviour
         col.a= 1;
         panel.material.color = col;
         string sce = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-        scena.text = sce.ToString();
+        scena.text = sce;
         yield return new WaitForSeconds(2f);
         var vol = sonido.volume;
         sonido.Play();
